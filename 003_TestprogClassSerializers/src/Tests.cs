@@ -33,7 +33,7 @@ namespace TestprogClassSerializers
         /// LoadObjectFromXMLFile and OutputObjectToString all name the same file in it, so each
         /// file test overwrites the previous run's file.
         /// </summary>
-        private static string fileFolder = @"c:\temp\";
+        private static string fileFolder = Path.GetTempPath();
         /// <summary>
         /// Created once and reused by every test, so any value a test assigns to this instance
         /// stays for later tests; LoadObjectFromXMLFile changes a Copy() instead to keep it
@@ -704,12 +704,18 @@ namespace TestprogClassSerializers
                 // Expected total of 5: two rows under objectName, one row by the first copy save's
                 // guid, then the two remaining rows under the "_2" name. The guid delete has to
                 // run before the delete by name, or that row is already gone.
-                numDeletions += _classManager.DeleteFromDatabase(connectionString, objectName);
-                // In the template-derived paths classManager2 is never assigned and is still null
-                // here, so these two deletions raise a NullReferenceException that the catch logs
-                // and shows.
-                numDeletions += classManager2.DeleteFromDatabase(connectionString, false, guid);
-                numDeletions += classManager2.DeleteFromDatabase(connectionString, objectName + "_2");
+                if (frm.optUseClassDerivedFromTemplate.Checked)
+                {
+                    numDeletions += _classWithSerializers.DeleteFromDatabase(connectionString, objectName);
+                    numDeletions += classWithSerializersCopy.DeleteFromDatabase(connectionString, false, guid);
+                    numDeletions += classWithSerializersCopy.DeleteFromDatabase(connectionString, objectName + "_2");
+                }
+                else
+                {
+                    numDeletions += _classManager.DeleteFromDatabase(connectionString, objectName);
+                    numDeletions += classManager2.DeleteFromDatabase(connectionString, false, guid);
+                    numDeletions += classManager2.DeleteFromDatabase(connectionString, objectName + "_2");
+                }
 
                 _msg.Append("Database:   ");
                 _msg.Append(connectionString);
