@@ -55,11 +55,16 @@ namespace ClassSerializers
 			// XmlSerializer writes only public read/write properties and public fields, so private
 			// state such as the SQL strings is never saved.
 			XmlSerializer serializer = new XmlSerializer(typeof(ClassTemplateWithSerializers));
-			// StreamWriter creates the file or overwrites an existing one. If Serialize throws,
-			// Close is never reached and the file stays open until finalization.
+			// StreamWriter creates the file or overwrites an existing one.
 			TextWriter writer = new StreamWriter(filePath);
-			serializer.Serialize(writer, this);
-			writer.Close();
+			try
+			{
+				serializer.Serialize(writer, this);
+			}
+			finally
+			{
+				writer.Close();
+			}
 		}
 
 		
@@ -76,8 +81,14 @@ namespace ClassSerializers
 			ClassTemplateWithSerializers objClassTemplateWithSerializers;
 			XmlSerializer serializer = new XmlSerializer(typeof(ClassTemplateWithSerializers));
 			TextReader reader = new StreamReader(filePath);
-			objClassTemplateWithSerializers = (ClassTemplateWithSerializers)serializer.Deserialize(reader);
-			reader.Close();
+			try
+			{
+				objClassTemplateWithSerializers = (ClassTemplateWithSerializers)serializer.Deserialize(reader);
+			}
+			finally
+			{
+				reader.Close();
+			}
 			return objClassTemplateWithSerializers;
 		}
 		
@@ -217,45 +228,46 @@ namespace ClassSerializers
 
 			// Open the connection to the database
 			odbcConnection.Open();
-			
-			// Create keys for the query parameters
-			objectId = Guid.NewGuid().ToString().Trim();
-			
-			// Convert the ClassTemplateWithSerializers to an XML string
-			if(string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
+			try
 			{
-				// Single quotes are stripped only on the unencrypted path, so any apostrophes
-				// inside property values are lost in the stored copy and will not come back on
-				// load. The encrypted path keeps the text exactly as the encryptor returns it.
-				objectContents = ToXmlString().Replace("'", "");
-			}
-			else
-			{
-				objectContents = ToXmlString(key, iv);
-			}
+				// Create keys for the query parameters
+				objectId = Guid.NewGuid().ToString().Trim();
 			
-			// Replace the placeholders with query parameters
-			objectInsert = _objectInsertSQL
-				.Replace("'<objectid>'", "?")
-				.Replace("'<objectname>'", "?")
-				.Replace("'<objectcontentasxml>'", "?");
+				// Convert the ClassTemplateWithSerializers to an XML string
+				if(string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
+				{
+					objectContents = ToXmlString();
+				}
+				else
+				{
+					objectContents = ToXmlString(key, iv);
+				}
+			
+				// Replace the placeholders with query parameters
+				objectInsert = _objectInsertSQL
+					.Replace("'<objectid>'", "?")
+					.Replace("'<objectname>'", "?")
+					.Replace("'<objectcontentasxml>'", "?");
 
-			// Create an odbcCommand
-			odbcCommand = new OdbcCommand(objectInsert, odbcConnection);
-			// The parameter names are only labels; ODBC ignores them and matches by the order in
-			// which parameters are added.
-			odbcCommand.Parameters.AddWithValue("@objectid", objectId);
-			// A null name is stored as an empty string. LoadFromDatabase and DeleteFromDatabase
-			// make the same substitution, so a null name written here can be found or deleted
-			// again with null.
-			odbcCommand.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
-			odbcCommand.Parameters.AddWithValue("@objectcontentasxml", objectContents);
-			odbcCommand.ExecuteNonQuery();
-			odbcCommand	= null;
-			
-			// Close and dispose of the database connection
-			odbcConnection.Close();
-			odbcConnection = null;
+				// Create an odbcCommand
+				odbcCommand = new OdbcCommand(objectInsert, odbcConnection);
+				// The parameter names are only labels; ODBC ignores them and matches by the order in
+				// which parameters are added.
+				odbcCommand.Parameters.AddWithValue("@objectid", objectId);
+				// A null name is stored as an empty string. LoadFromDatabase and DeleteFromDatabase
+				// make the same substitution, so a null name written here can be found or deleted
+				// again with null.
+				odbcCommand.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
+				odbcCommand.Parameters.AddWithValue("@objectcontentasxml", objectContents);
+				odbcCommand.ExecuteNonQuery();
+				odbcCommand	= null;
+			}
+			finally
+			{
+				// Close and dispose of the database connection
+				odbcConnection.Close();
+				odbcConnection = null;
+			}
 			
 			// Return the unique objId
 			return objectId;
@@ -319,37 +331,43 @@ namespace ClassSerializers
 
 			// Open the connection and execute the query
 			odbcConnection.Open();
-			OdbcCommand odbcCommand = new OdbcCommand();
-			odbcCommand.Connection = odbcConnection;
-			// The timeout is in seconds, so 300 allows five minutes for the query.
-			odbcCommand.CommandTimeout = 300;
-			odbcCommand.CommandType = CommandType.Text;
-			odbcCommand.CommandText = objectSelect;
-			odbcCommand.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
-			OdbcDataReader objReader = odbcCommand.ExecuteReader();
-
-			// Use the first record that is retrieved.
-			while(objReader.Read())
+			try
 			{
-				datastoreObjectContentsEncrypted = objReader.GetString(0);
-				// Whether to decrypt is decided by the caller's key and iv, not by the stored row.
-				// Loading an encrypted row without a key, or a plain row with one, fails inside
-				// deserialization or decryption.
-				if(string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
+				OdbcCommand odbcCommand = new OdbcCommand();
+				odbcCommand.Connection = odbcConnection;
+				// The timeout is in seconds, so 300 allows five minutes for the query.
+				odbcCommand.CommandTimeout = 300;
+				odbcCommand.CommandType = CommandType.Text;
+				odbcCommand.CommandText = objectSelect;
+				odbcCommand.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
+				OdbcDataReader objReader = odbcCommand.ExecuteReader();
+
+				// Use the first record that is retrieved.
+				while(objReader.Read())
 				{
-					returnedObject = ClassTemplateWithSerializers.LoadFromXmlString(datastoreObjectContentsEncrypted);
+					datastoreObjectContentsEncrypted = objReader.GetString(0);
+					// Whether to decrypt is decided by the caller's key and iv, not by the stored row.
+					// Loading an encrypted row without a key, or a plain row with one, fails inside
+					// deserialization or decryption.
+					if(string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
+					{
+						returnedObject = ClassTemplateWithSerializers.LoadFromXmlString(datastoreObjectContentsEncrypted);
+					}
+					else
+					{
+						returnedObject = ClassTemplateWithSerializers.LoadFromXmlString(datastoreObjectContentsEncrypted, key, iv);
+					}
+					break;
 				}
-				else
-				{
-					returnedObject = ClassTemplateWithSerializers.LoadFromXmlString(datastoreObjectContentsEncrypted, key, iv);
-				}
-				break;
+				objReader.Close();
+				odbcCommand = null;
 			}
-			
-			// Close the connection and release the resources
-			odbcCommand = null;
-			odbcConnection.Close();
-			odbcConnection = null;
+			finally
+			{
+				// Close the connection and release the resources
+				odbcConnection.Close();
+				odbcConnection = null;
+			}
 			
 			return returnedObject;
 		}
@@ -398,31 +416,35 @@ namespace ClassSerializers
 
 			// Open the connection and execute the query
 			odbcConnection.Open();
-			
-			// Replace the placeholder with a query parameter
-			if(identifierIsObjectName)
+			try
 			{
-				objectDelete = _objectDeleteSQL
-					.Replace("'<objectname>'", "?");
-			}
-			else
-			{
-				objectDelete = _objectDeleteByIdSQL
-					.Replace("'<objectid>'", "?");
-			}
+				// Replace the placeholder with a query parameter
+				if(identifierIsObjectName)
+				{
+					objectDelete = _objectDeleteSQL
+						.Replace("'<objectname>'", "?");
+				}
+				else
+				{
+					objectDelete = _objectDeleteByIdSQL
+						.Replace("'<objectid>'", "?");
+				}
 
-			OdbcCommand odbcCommand = new OdbcCommand(objectDelete, odbcConnection);
-			// Both delete statements have exactly one marker after substitution, so one positional
-			// parameter serves either branch.
-			odbcCommand.Parameters.AddWithValue("@objectidentifier", objectIdentifier ?? string.Empty);
-			// The return value is the number of rows removed. Deleting by name can remove several
-			// saves, and a name that matches nothing returns 0.
-			returnedValue = odbcCommand.ExecuteNonQuery();
-			odbcCommand = null;
-			
-			// Close the connection and release the resources
-			odbcConnection.Close();
-			odbcConnection = null;
+				OdbcCommand odbcCommand = new OdbcCommand(objectDelete, odbcConnection);
+				// Both delete statements have exactly one marker after substitution, so one positional
+				// parameter serves either branch.
+				odbcCommand.Parameters.AddWithValue("@objectidentifier", objectIdentifier ?? string.Empty);
+				// The return value is the number of rows removed. Deleting by name can remove several
+				// saves, and a name that matches nothing returns 0.
+				returnedValue = odbcCommand.ExecuteNonQuery();
+				odbcCommand = null;
+			}
+			finally
+			{
+				// Close the connection and release the resources
+				odbcConnection.Close();
+				odbcConnection = null;
+			}
 			return returnedValue;
 		}
 
