@@ -59,7 +59,7 @@ namespace ClassSerializersTests
         }
 
         [Fact]
-        public void PlainSaveDropsApostrophesAndEncryptedSaveKeepsThem()
+        public void PlainAndEncryptedSavesKeepApostrophes()
         {
             string name = Database.NewObjectName();
             TestClassNoSerializers original = new TestClassNoSerializers();
@@ -67,10 +67,45 @@ namespace ClassSerializersTests
             ClassManager<TestClassNoSerializers> manager = new ClassManager<TestClassNoSerializers>(original);
 
             manager.SaveToDatabase(Database.ConnectionString, name);
-            Assert.Equal("its", ClassManager<TestClassNoSerializers>.LoadFromDatabase(Database.ConnectionString, name).Name);
+            Assert.Equal("it's", ClassManager<TestClassNoSerializers>.LoadFromDatabase(Database.ConnectionString, name).Name);
             manager.SaveToDatabase(Database.ConnectionString, name, Database.Key, Database.IV);
             Assert.Equal("it's", ClassManager<TestClassNoSerializers>.LoadFromDatabase(Database.ConnectionString, name, Database.Key, Database.IV).Name);
             manager.DeleteFromDatabase(Database.ConnectionString, name);
+        }
+
+        private class DerivedTestClass : TestClassNoSerializers
+        {
+        }
+
+        [Fact]
+        public void WrappingASubclassInstanceChangesNeitherTheStaticLoadNorAnotherManagersDelete()
+        {
+            string name = Database.NewObjectName();
+            ClassManager<TestClassNoSerializers> manager = new ClassManager<TestClassNoSerializers>(new TestClassNoSerializers());
+            manager.SaveToDatabase(Database.ConnectionString, name);
+            new ClassManager<TestClassNoSerializers>(new DerivedTestClass());
+
+            Assert.NotNull(ClassManager<TestClassNoSerializers>.LoadFromDatabase(Database.ConnectionString, name));
+            Assert.Equal(1, manager.DeleteFromDatabase(Database.ConnectionString, name));
+        }
+
+        public class ArrayHolder
+        {
+            public string[] Names { get; set; }
+            public int[] Numbers;
+        }
+
+        [Fact]
+        public void ToStringListsNullArraysAndNullElements()
+        {
+            ArrayHolder holder = new ArrayHolder();
+            string nullArrays = new ClassManager<ArrayHolder>(holder).ToString();
+            holder.Names = new string[] { "a", null };
+            string nullElement = new ClassManager<ArrayHolder>(holder).ToString();
+
+            Assert.Contains("System.String[] Names: <null value>", nullArrays);
+            Assert.Contains("System.Int32[] Numbers: <null value>", nullArrays);
+            Assert.Contains("Index 0: a  Index 1: <null value>", nullElement);
         }
 
         [Fact]

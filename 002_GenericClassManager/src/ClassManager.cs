@@ -24,11 +24,9 @@ namespace GenericClassManager
                                                "values " +
                                                     "(?, ?, ?, ?)";
         /// <summary>
-        /// This is shared by every ClassManager&lt;T&gt; of the same T and is set by each
-        /// constructor, so the static load and delete calls filter on the type name of the last
-        /// instance built. Before any instance is built it is an empty string.
+        /// The short name of T, which the static load filters on.
         /// </summary>
-        private static string _objtype = String.Empty;
+        private static string _objtype = typeof(T).Name;
         /// <summary>
         /// Rows come back newest first by SavedDate, and the load loop keeps only the first one, so
         /// the latest save under a name wins.
@@ -43,9 +41,6 @@ namespace GenericClassManager
             // This is the runtime type's short name, not typeof(T), so a subclass instance is
             // stored under the subclass name. A null instance throws here.
             this._objectType = classInstance.GetType().Name;
-            // The static database methods have no instance of their own and read the type name
-            // from this field.
-            ClassManager<T>._objtype = classInstance.GetType().Name;
         }
 
         public void SaveToXmlFile(string filePath)
@@ -55,8 +50,14 @@ namespace GenericClassManager
 
             //To write to a file, create a StreamWriter object
             TextWriter myWriter = new StreamWriter(filePath);
-            mySerializer.Serialize(myWriter, _classInstance);
-            myWriter.Close();
+            try
+            {
+                mySerializer.Serialize(myWriter, _classInstance);
+            }
+            finally
+            {
+                myWriter.Close();
+            }
         }
 
         public static T LoadFromXmlFile(string filePath)
@@ -65,13 +66,17 @@ namespace GenericClassManager
             XmlSerializer mySerializer = new XmlSerializer(typeof(T));
             //To read from a file, create a StreamReader object
             TextReader myReader = new StreamReader(filePath);
+            try
+            {
+                //Deserialize the object
+                T mytype = (T)mySerializer.Deserialize(myReader);
 
-            //Deserialize the object
-            T mytype = (T)mySerializer.Deserialize(myReader);
-
-            myReader.Close();
-
-            return mytype;
+                return mytype;
+            }
+            finally
+            {
+                myReader.Close();
+            }
         }
 
         public static T LoadFromXmlString(string xmlString)
@@ -125,38 +130,41 @@ namespace GenericClassManager
             string objectId = string.Empty;
             string xmlText = string.Empty;
             dbConn.Open();
-
-            // A fresh GUID per save, so saving under the same name twice adds a row rather than
-            // replacing one. The returned id is the value DeleteFromDatabase expects when deleting
-            // by id.
-            objectId = System.Guid.NewGuid().ToString().Trim();
-
-            // Encryption is used only when both key and iv are non-empty. The load must be given
-            // the same key and iv, or none, to match how the row was written.
-            if (String.IsNullOrEmpty(key) || String.IsNullOrEmpty(iv))
+            try
             {
-                // Apostrophes are dropped from the plain XML before it is stored, so string values
-                // containing them come back without them.
-                xmlText = this.ToXmlString().Replace("'", "");
-            }
-            else
-            {
-                xmlText = this.ToXmlString(key, iv);
-            }
+                // A fresh GUID per save, so saving under the same name twice adds a row rather than
+                // replacing one. The returned id is the value DeleteFromDatabase expects when deleting
+                // by id.
+                objectId = System.Guid.NewGuid().ToString().Trim();
 
-            insSql = this._objectInsertSQL;
-            OdbcCommand cmd = new OdbcCommand(insSql, dbConn);
-            // ODBC binds the "?" placeholders by position and ignores these names, so the Add
-            // order must follow the column order in the insert.
-            cmd.Parameters.AddWithValue("@objectid", objectId);
-            cmd.Parameters.AddWithValue("@objecttype", this._objectType ?? string.Empty);
-            cmd.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
-            // Null values are sent as empty strings rather than as DBNull.
-            cmd.Parameters.AddWithValue("@objectcontentasxml", xmlText ?? string.Empty);
-            cmd.ExecuteNonQuery();
-            cmd = null;
-            dbConn.Close();
-            dbConn = null;
+                // Encryption is used only when both key and iv are non-empty. The load must be given
+                // the same key and iv, or none, to match how the row was written.
+                if (String.IsNullOrEmpty(key) || String.IsNullOrEmpty(iv))
+                {
+                    xmlText = this.ToXmlString();
+                }
+                else
+                {
+                    xmlText = this.ToXmlString(key, iv);
+                }
+
+                insSql = this._objectInsertSQL;
+                OdbcCommand cmd = new OdbcCommand(insSql, dbConn);
+                // ODBC binds the "?" placeholders by position and ignores these names, so the Add
+                // order must follow the column order in the insert.
+                cmd.Parameters.AddWithValue("@objectid", objectId);
+                cmd.Parameters.AddWithValue("@objecttype", this._objectType ?? string.Empty);
+                cmd.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
+                // Null values are sent as empty strings rather than as DBNull.
+                cmd.Parameters.AddWithValue("@objectcontentasxml", xmlText ?? string.Empty);
+                cmd.ExecuteNonQuery();
+                cmd = null;
+            }
+            finally
+            {
+                dbConn.Close();
+                dbConn = null;
+            }
 
             return objectId;
         }
@@ -176,39 +184,45 @@ namespace GenericClassManager
 
             selSql = ClassManager<T>._objectSelectSQL;
             dbConn.Open();
-            OdbcCommand cmd = new OdbcCommand();
-            cmd.Connection = dbConn;
-            // 300 seconds allows for slow reads of large XML columns.
-            cmd.CommandTimeout = 300;
-            cmd.CommandType = System.Data.CommandType.Text;
-            cmd.CommandText = selSql;
-            cmd.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
-            cmd.Parameters.AddWithValue("@objecttype", ClassManager<T>._objtype ?? string.Empty);
-
-            // With no matching row, the loop never runs and default(T) is returned.
-            OdbcDataReader dbReader = cmd.ExecuteReader();
-
-            while (dbReader.Read())
+            try
             {
-                xmlText = dbReader.GetString(0);
+                OdbcCommand cmd = new OdbcCommand();
+                cmd.Connection = dbConn;
+                // 300 seconds allows for slow reads of large XML columns.
+                cmd.CommandTimeout = 300;
+                cmd.CommandType = System.Data.CommandType.Text;
+                cmd.CommandText = selSql;
+                cmd.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
+                cmd.Parameters.AddWithValue("@objecttype", ClassManager<T>._objtype ?? string.Empty);
 
-                if (String.IsNullOrEmpty(key) || String.IsNullOrEmpty(iv))
+                // With no matching row, the loop never runs and default(T) is returned.
+                OdbcDataReader dbReader = cmd.ExecuteReader();
+
+                while (dbReader.Read())
                 {
-                    returnObject = ClassManager<T>.LoadFromXmlString(xmlText);
-                    // Only the first row is read, which is the newest one because of the select's
-                    // ordering.
-                    break;
+                    xmlText = dbReader.GetString(0);
+
+                    if (String.IsNullOrEmpty(key) || String.IsNullOrEmpty(iv))
+                    {
+                        returnObject = ClassManager<T>.LoadFromXmlString(xmlText);
+                        // Only the first row is read, which is the newest one because of the select's
+                        // ordering.
+                        break;
+                    }
+                    else
+                    {
+                        returnObject = ClassManager<T>.LoadFromXmlString(xmlText, key, iv);
+                        break;
+                    }
                 }
-                else
-                {
-                    returnObject = ClassManager<T>.LoadFromXmlString(xmlText, key, iv);
-                    break;
-                }
+                dbReader.Close();
+                cmd = null;
             }
-
-            cmd = null;
-            dbConn.Close();
-            dbConn = null;
+            finally
+            {
+                dbConn.Close();
+                dbConn = null;
+            }
 
             return returnObject;
         }
@@ -231,26 +245,31 @@ namespace GenericClassManager
             string objectId = string.Empty;
 
             dbConn.Open();
-
-            if (identifierIsObjectName)
+            try
             {
-                delSql = ClassManager<T>._objectDeleteSQL;
+                if (identifierIsObjectName)
+                {
+                    delSql = ClassManager<T>._objectDeleteSQL;
+                }
+                else
+                {
+                    delSql = ClassManager<T>._objectDeleteByIdSQL;
+                }
+                OdbcCommand cmd = new OdbcCommand(delSql, dbConn);
+                // Positional binding means this first value fills either ObjectName or ObjectId,
+                // whichever the chosen delete uses.
+                cmd.Parameters.AddWithValue("@objectidentifier", objectIdentifier ?? string.Empty);
+                cmd.Parameters.AddWithValue("@objecttype", this._objectType ?? string.Empty);
+                // This is the count of rows removed. Deleting by name removes every saved version with
+                // that name and type.
+                returnValue = cmd.ExecuteNonQuery();
+                cmd = null;
             }
-            else
+            finally
             {
-                delSql = ClassManager<T>._objectDeleteByIdSQL;
+                dbConn.Close();
+                dbConn = null;
             }
-            OdbcCommand cmd = new OdbcCommand(delSql, dbConn);
-            // Positional binding means this first value fills either ObjectName or ObjectId,
-            // whichever the chosen delete uses.
-            cmd.Parameters.AddWithValue("@objectidentifier", objectIdentifier ?? string.Empty);
-            cmd.Parameters.AddWithValue("@objecttype", ClassManager<T>._objtype ?? string.Empty);
-            // This is the count of rows removed. Deleting by name removes every saved version with
-            // that name and type.
-            returnValue = cmd.ExecuteNonQuery();
-            cmd = null;
-            dbConn.Close();
-            dbConn = null;
 
             return returnValue;
         }
@@ -368,7 +387,7 @@ namespace GenericClassManager
                 returnVal.Append("  ");
 
                 // For arrays, each element is listed after the array's own ToString text.
-                if (pInfo.PropertyType.IsArray)
+                if (pInfo.PropertyType.IsArray && objValue != null)
                 {
                     IList listObj = (IList)pInfo.GetValue(_classInstance, null);
                     for (int idx = 0; idx < listObj.Count; idx++)
@@ -378,7 +397,7 @@ namespace GenericClassManager
                         // "1,234".
                         returnVal.Append(idx.ToString("#,##0"));
                         returnVal.Append(": ");
-                        returnVal.Append(listObj[idx].ToString());
+                        returnVal.Append(listObj[idx] ?? "<null value>");
                         returnVal.Append("  ");
                     }
                 }
@@ -454,7 +473,7 @@ namespace GenericClassManager
 
                 returnVal.Append("  ");
 
-                if (fldInfo.FieldType.IsArray)
+                if (fldInfo.FieldType.IsArray && val != null)
                 {
                     IList listObj = (IList)fldInfo.GetValue(_classInstance);
                     for (int idx = 0; idx < listObj.Count; idx++)
@@ -462,7 +481,7 @@ namespace GenericClassManager
                         returnVal.Append("Index ");
                         returnVal.Append(idx.ToString("#,##0"));
                         returnVal.Append(": ");
-                        returnVal.Append(listObj[idx].ToString());
+                        returnVal.Append(listObj[idx] ?? "<null value>");
                         returnVal.Append("  ");
                     }
                 }
