@@ -19,6 +19,18 @@ namespace ClassSerializersTests
         }
 
         [Fact]
+        public void PlainDatabaseSaveKeepsApostrophes()
+        {
+            string name = Database.NewObjectName();
+            ClassWithSerializers original = new ClassWithSerializers();
+            original.StrValue = "it's";
+            original.SaveToDatabase(Database.ConnectionString, name);
+
+            Assert.Equal("it's", ClassWithSerializers.LoadFromDatabase(Database.ConnectionString, name).StrValue);
+            original.DeleteFromDatabase(Database.ConnectionString, name);
+        }
+
+        [Fact]
         public void ToStringExpandsTheClass2FieldThroughItsFieldsToString()
         {
             string text = new ClassWithSerializers().ToString();

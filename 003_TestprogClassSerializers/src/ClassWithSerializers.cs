@@ -104,23 +104,34 @@ namespace TestprogClassSerializers
         #region Methods to serialize and deserialize
 
         /// <summary>
-        /// Overwrites any existing file. The writer is closed only when serialization succeeds; an
-        /// exception leaves the file handle open.
+        /// Overwrites any existing file.
         /// </summary>
         public void SaveToXmlFile(string filePath)
         {
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(ClassWithSerializers));
             TextWriter textWriter = new StreamWriter(filePath);
-            xmlSerializer.Serialize(textWriter, this);
-            textWriter.Close();
+            try
+            {
+                xmlSerializer.Serialize(textWriter, this);
+            }
+            finally
+            {
+                textWriter.Close();
+            }
         }
         public static ClassWithSerializers LoadFromXmlFile(string filePath)
         {
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(ClassWithSerializers));
             TextReader textReader = new StreamReader(filePath);
-            ClassWithSerializers passedInstance = (ClassWithSerializers)xmlSerializer.Deserialize(textReader);
-            textReader.Close();
-            return passedInstance;
+            try
+            {
+                ClassWithSerializers passedInstance = (ClassWithSerializers)xmlSerializer.Deserialize(textReader);
+                return passedInstance;
+            }
+            finally
+            {
+                textReader.Close();
+            }
         }
         /// <summary>
         /// Throws on malformed XML or XML whose root does not match this type.
@@ -187,39 +198,39 @@ namespace TestprogClassSerializers
             string objectId = string.Empty;
             string objectContent = string.Empty;
 
-            // The connection is closed only on the success path; an exception from any later step
-            // leaves it open.
             odbcConnection.Open();
-
-            // Get new ID
-            objectId = Guid.NewGuid().ToString().Trim();
-
-            // A missing key or IV stores plain XML instead of failing, so a later load must pass
-            // no key to read it back.
-            if (string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
+            try
             {
-                // Single quotes are stripped from plain XML, so a string value such as "it's"
-                // comes back as "its" after a database round trip.
-                objectContent = this.ToXmlString().Replace("'", "");
+                // Get new ID
+                objectId = Guid.NewGuid().ToString().Trim();
+
+                // A missing key or IV stores plain XML instead of failing, so a later load must pass
+                // no key to read it back.
+                if (string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
+                {
+                    objectContent = this.ToXmlString();
+                }
+                else
+                {
+                    objectContent = this.ToXmlString(key, iv);
+                }
+
+                sqlString = _objectInsertSQL;
+
+                OdbcCommand objectInsertCommand = new OdbcCommand(sqlString, odbcConnection);
+                objectInsertCommand.Parameters.AddWithValue("@objectid", objectId);
+                // A null name is stored as an empty string, so it can be fetched again only with null
+                // or an empty name.
+                objectInsertCommand.Parameters.AddWithValue("@objectname", (object)objectName ?? string.Empty);
+                objectInsertCommand.Parameters.AddWithValue("@objectcontentasxml", (object)objectContent ?? string.Empty);
+                objectInsertCommand.ExecuteNonQuery();
+                objectInsertCommand = null;
             }
-            else
+            finally
             {
-                objectContent = this.ToXmlString(key, iv);
+                odbcConnection.Close();
+                odbcConnection = null;
             }
-
-            sqlString = _objectInsertSQL;
-
-            OdbcCommand objectInsertCommand = new OdbcCommand(sqlString, odbcConnection);
-            objectInsertCommand.Parameters.AddWithValue("@objectid", objectId);
-            // A null name is stored as an empty string, so it can be fetched again only with null
-            // or an empty name.
-            objectInsertCommand.Parameters.AddWithValue("@objectname", (object)objectName ?? string.Empty);
-            objectInsertCommand.Parameters.AddWithValue("@objectcontentasxml", (object)objectContent ?? string.Empty);
-            objectInsertCommand.ExecuteNonQuery();
-            objectInsertCommand = null;
-
-            odbcConnection.Close();
-            odbcConnection = null;
 
             return objectId;
         }
@@ -239,34 +250,39 @@ namespace TestprogClassSerializers
             sqlString = instanceForReadingSql._objectSelectSQL;
 
             odbcConnection.Open();
-
-            OdbcCommand odbcCommand = new OdbcCommand();
-            odbcCommand.Connection = odbcConnection;
-            odbcCommand.CommandTimeout = 300;
-            odbcCommand.CommandType = CommandType.Text;
-            odbcCommand.CommandText = sqlString;
-            odbcCommand.Parameters.AddWithValue("@objectname", (object)objectName ?? string.Empty);
-            OdbcDataReader rdr = odbcCommand.ExecuteReader();
-            // Only the first, newest row is read; older saves with the same name stay in the table
-            // but are never returned.
-            while (rdr.Read())
+            try
             {
-                objectContent = rdr.GetString(0);
-                if (string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
+                OdbcCommand odbcCommand = new OdbcCommand();
+                odbcCommand.Connection = odbcConnection;
+                odbcCommand.CommandTimeout = 300;
+                odbcCommand.CommandType = CommandType.Text;
+                odbcCommand.CommandText = sqlString;
+                odbcCommand.Parameters.AddWithValue("@objectname", (object)objectName ?? string.Empty);
+                OdbcDataReader rdr = odbcCommand.ExecuteReader();
+                // Only the first, newest row is read; older saves with the same name stay in the table
+                // but are never returned.
+                while (rdr.Read())
                 {
-                    latestClassInstance = LoadFromXmlString(objectContent);
-                    break;
+                    objectContent = rdr.GetString(0);
+                    if (string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
+                    {
+                        latestClassInstance = LoadFromXmlString(objectContent);
+                        break;
+                    }
+                    else
+                    {
+                        latestClassInstance = LoadFromXmlString(objectContent, key, iv);
+                        break;
+                    }
                 }
-                else
-                {
-                    latestClassInstance = LoadFromXmlString(objectContent, key, iv);
-                    break;
-                }
+                rdr.Close();
+                odbcCommand = null;
             }
-            odbcCommand = null;
-
-            odbcConnection.Close();
-            odbcConnection = null;
+            finally
+            {
+                odbcConnection.Close();
+                odbcConnection = null;
+            }
 
             // Null when no row matches the name.
             return latestClassInstance;
@@ -288,23 +304,27 @@ namespace TestprogClassSerializers
             int recCountAffected = 0;
 
             odbcConnection.Open();
-
-            if(identifierIsObjectName)
+            try
             {
-                sqlString = _objectDeleteSQL;
+                if(identifierIsObjectName)
+                {
+                    sqlString = _objectDeleteSQL;
+                }
+                else
+                {
+                    sqlString = _objectDeleteByIdSQL;
+                }
+
+                OdbcCommand odbcDeleteCommand = new OdbcCommand(sqlString, odbcConnection);
+                odbcDeleteCommand.Parameters.AddWithValue("@objectidentifier", (object)objectIdentifier ?? string.Empty);
+                recCountAffected = odbcDeleteCommand.ExecuteNonQuery();
+                odbcDeleteCommand = null;
             }
-            else
+            finally
             {
-                sqlString = _objectDeleteByIdSQL;
+                odbcConnection.Close();
+                odbcConnection = null;
             }
-
-            OdbcCommand odbcDeleteCommand = new OdbcCommand(sqlString, odbcConnection);
-            odbcDeleteCommand.Parameters.AddWithValue("@objectidentifier", (object)objectIdentifier ?? string.Empty);
-            recCountAffected = odbcDeleteCommand.ExecuteNonQuery();
-            odbcDeleteCommand = null;
-
-            odbcConnection.Close();
-            odbcConnection = null;
 
             // Number of rows deleted, zero when nothing matched.
             return recCountAffected;

@@ -56,12 +56,16 @@ namespace TestprogClassSerializers
         public void SaveToXmlFile(string filePath)
         {
             XmlSerializer oSerializer = new XmlSerializer(typeof(TestClass2));
-            // The writer is closed only after Serialize returns. If Serialize throws, the file
-            // handle stays open until the writer is collected.
             TextWriter oTextWriter = new StreamWriter(filePath);
 
-            oSerializer.Serialize(oTextWriter, this);
-            oTextWriter.Close();
+            try
+            {
+                oSerializer.Serialize(oTextWriter, this);
+            }
+            finally
+            {
+                oTextWriter.Close();
+            }
         }
 
         public static TestClass2 LoadFromXmlFile(string filePath)
@@ -70,10 +74,16 @@ namespace TestprogClassSerializers
             TextReader oTextReader = new StreamReader(filePath);
             TestClass2 oTestClass2;
 
-            // Deserialize builds a new instance with the default constructor and then applies the
-            // XML values, so an element left out of the XML keeps its initial field value.
-            oTestClass2 = (TestClass2)oSerializer.Deserialize(oTextReader);
-            oTextReader.Close();
+            try
+            {
+                // Deserialize builds a new instance with the default constructor and then applies the
+                // XML values, so an element left out of the XML keeps its initial field value.
+                oTestClass2 = (TestClass2)oSerializer.Deserialize(oTextReader);
+            }
+            finally
+            {
+                oTextReader.Close();
+            }
             return oTestClass2;
         }
 

@@ -761,8 +761,6 @@ namespace TestprogClassSerializers
         private static string GetSavedDataFromDatabase(string connectionString, string objectType, string objectName)
         {
             string selectSQL = string.Empty;
-            // The connection is opened here and closed only on the normal path; an exception from
-            // Open, ExecuteReader or Read leaves it unclosed because there is no using or finally.
             OdbcConnection dbconnection = new OdbcConnection(connectionString);
             string databaseObjContent = string.Empty;
 
@@ -772,32 +770,36 @@ namespace TestprogClassSerializers
             selectSQL = _objectSelectSQL;
 
             dbconnection.Open();
-
-            OdbcCommand dbcmd = new OdbcCommand();
-            dbcmd.Connection = dbconnection;
-            dbcmd.CommandTimeout = 300;
-            dbcmd.CommandType = CommandType.Text;
-
-            dbcmd.CommandText = selectSQL;
-            // ODBC binds "?" markers by position, not by name, so these two must be added in the
-            // same order as the markers in the query: name first, then type. A null name or type
-            // is sent as an empty string.
-            dbcmd.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
-            dbcmd.Parameters.AddWithValue("@objecttype", objectType ?? string.Empty);
-            OdbcDataReader dataReader = dbcmd.ExecuteReader();
-            // Reads at most one row; with no match the method returns the empty string it started
-            // with.
-            while (dataReader.Read())
+            try
             {
-                // GetString throws if the stored column is DBNull.
-                databaseObjContent = dataReader.GetString(0);
-                break;
+                OdbcCommand dbcmd = new OdbcCommand();
+                dbcmd.Connection = dbconnection;
+                dbcmd.CommandTimeout = 300;
+                dbcmd.CommandType = CommandType.Text;
+
+                dbcmd.CommandText = selectSQL;
+                // ODBC binds "?" markers by position, not by name, so these two must be added in the
+                // same order as the markers in the query: name first, then type. A null name or type
+                // is sent as an empty string.
+                dbcmd.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
+                dbcmd.Parameters.AddWithValue("@objecttype", objectType ?? string.Empty);
+                OdbcDataReader dataReader = dbcmd.ExecuteReader();
+                // Reads at most one row; with no match the method returns the empty string it started
+                // with.
+                while (dataReader.Read())
+                {
+                    // GetString throws if the stored column is DBNull.
+                    databaseObjContent = dataReader.GetString(0);
+                    break;
+                }
+                dataReader.Close();
+                dbcmd = null;
             }
-
-            dbcmd = null;
-
-            dbconnection.Close();
-            dbconnection = null;
+            finally
+            {
+                dbconnection.Close();
+                dbconnection = null;
+            }
 
             return databaseObjContent;
         }
