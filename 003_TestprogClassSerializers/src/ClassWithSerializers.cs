@@ -221,8 +221,8 @@ namespace TestprogClassSerializers
                 objectInsertCommand.Parameters.AddWithValue("@objectid", objectId);
                 // A null name is stored as an empty string, so it can be fetched again only with null
                 // or an empty name.
-                objectInsertCommand.Parameters.AddWithValue("@objectname", (object)objectName ?? string.Empty);
-                objectInsertCommand.Parameters.AddWithValue("@objectcontentasxml", (object)objectContent ?? string.Empty);
+                objectInsertCommand.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
+                objectInsertCommand.Parameters.AddWithValue("@objectcontentasxml", objectContent ?? string.Empty);
                 objectInsertCommand.ExecuteNonQuery();
                 objectInsertCommand = null;
             }
@@ -257,7 +257,7 @@ namespace TestprogClassSerializers
                 odbcCommand.CommandTimeout = 300;
                 odbcCommand.CommandType = CommandType.Text;
                 odbcCommand.CommandText = sqlString;
-                odbcCommand.Parameters.AddWithValue("@objectname", (object)objectName ?? string.Empty);
+                odbcCommand.Parameters.AddWithValue("@objectname", objectName ?? string.Empty);
                 OdbcDataReader rdr = odbcCommand.ExecuteReader();
                 // Only the first, newest row is read; older saves with the same name stay in the table
                 // but are never returned.
@@ -316,7 +316,7 @@ namespace TestprogClassSerializers
                 }
 
                 OdbcCommand odbcDeleteCommand = new OdbcCommand(sqlString, odbcConnection);
-                odbcDeleteCommand.Parameters.AddWithValue("@objectidentifier", (object)objectIdentifier ?? string.Empty);
+                odbcDeleteCommand.Parameters.AddWithValue("@objectidentifier", objectIdentifier ?? string.Empty);
                 recCountAffected = odbcDeleteCommand.ExecuteNonQuery();
                 odbcDeleteCommand = null;
             }

@@ -45,7 +45,7 @@ namespace TestprogClassSerializers
             _mainForm = new MainForm();
             // The message loop runs until the main form closes. The log window does not keep the
             // application alive on its own.
-            Application.Run((Form)_mainForm);
+            Application.Run(_mainForm);
         }
     }
 }

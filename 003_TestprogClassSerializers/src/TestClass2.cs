@@ -18,7 +18,7 @@ namespace TestprogClassSerializers
         // Private instance fields
 
         string _name = "Name value for TestClass2 instance";
-        short _id = Convert.ToInt16(1007);
+        short _id = 1007;
 
         /// <summary>
         /// Set when the instance is built, so each new record carries the time of its creation

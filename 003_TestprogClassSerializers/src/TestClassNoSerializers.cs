@@ -25,7 +25,7 @@ namespace TestprogClassSerializers
         /// <summary>
         /// Scale 2 on the integer 150075 gives 1500.75.
         /// </summary>
-        private Decimal amount = new Decimal(150075, 0, 0, false, (byte)2);
+        private Decimal amount = new Decimal(150075, 0, 0, false, 2);
         private DateTime _asOfDate = DateTime.Now;
         #endregion
 
