@@ -222,7 +222,6 @@ namespace ClassSerializers
 			// Create a query and a connection
 			OdbcConnection odbcConnection = new OdbcConnection(connectionString);
 			OdbcCommand odbcCommand;
-			DateTime savedDate = DateTime.Now;
 			string objectId = string.Empty;
 			string objectContents = string.Empty;
 
@@ -320,7 +319,6 @@ namespace ClassSerializers
 			// text is available through intellisense.
 			ClassTemplateWithSerializers refObject = new ClassTemplateWithSerializers();
 			string datastoreObjectContentsEncrypted = string.Empty;
-			string datastoreObjectContentsUnencrypted = string.Empty;
 
 			// Only the quoted placeholder is swapped for an ODBC "?" marker, so the name is bound
 			// as a parameter and never spliced into the SQL. The string must match the placeholder
@@ -411,8 +409,6 @@ namespace ClassSerializers
 			// Create an odbc connection
 			OdbcConnection odbcConnection = new OdbcConnection(connectionString);
 			int returnedValue = 0;
-			DateTime savedDate = DateTime.Now;
-			string objectContents = string.Empty;
 
 			// Open the connection and execute the query
 			odbcConnection.Open();
@@ -639,7 +635,7 @@ namespace ClassSerializers
 				object objFieldValue = null;
 				// Unlike the property loop, this read is not guarded by a try block, so an
 				// exception here ends the whole dump.
-				objFieldValue = objFieldInfo.GetValue(this);;
+				objFieldValue = objFieldInfo.GetValue(this);
 
 				if(objFieldInfo.IsPublic)
 					sb.Append(" public ");
@@ -749,7 +745,7 @@ namespace ClassSerializers
 			MethodInfo derivedMethod = objExampleType.GetMethod("FieldsToString");
 			// Invoke passes no arguments, so a FieldsToString that takes parameters would throw
 			// here. GetMethod also throws if the type has more than one overload with that name.
-			Object thisMethodResult = derivedMethod.Invoke(typeInstance, null);;
+			Object thisMethodResult = derivedMethod.Invoke(typeInstance, null);
 			return (string)thisMethodResult;
 		}
 		

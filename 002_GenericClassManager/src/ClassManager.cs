@@ -105,8 +105,7 @@ namespace GenericClassManager
 
         public static T LoadFromXmlString(string encryptedXmlString, string key, string iv)
         {
-            EncryptionObjects.IStringEncryptor se = null;
-            se = new EncryptionObjects.StringEncryptorAES();
+            EncryptionObjects.IStringEncryptor se = new EncryptionObjects.StringEncryptorAES();
             se.Key = key;
             se.IV = iv;
             T customObject;
@@ -126,7 +125,6 @@ namespace GenericClassManager
         {
             string insSql = String.Empty;
             OdbcConnection dbConn = new OdbcConnection(connectionString);
-            DateTime dbDatetime = DateTime.Now;
             string objectId = string.Empty;
             string xmlText = string.Empty;
             dbConn.Open();
@@ -180,7 +178,6 @@ namespace GenericClassManager
             OdbcConnection dbConn = new OdbcConnection(connectionString);
             T returnObject = default(T);
             string xmlText = string.Empty;
-            string objectId = string.Empty;
 
             selSql = ClassManager<T>._objectSelectSQL;
             dbConn.Open();
@@ -241,8 +238,6 @@ namespace GenericClassManager
             string delSql = String.Empty;
             OdbcConnection dbConn = new OdbcConnection(connectionString);
             int returnValue = 0;
-            DateTime dbDatetime = DateTime.Now;
-            string objectId = string.Empty;
 
             dbConn.Open();
             try
@@ -547,8 +542,7 @@ namespace GenericClassManager
         public string ToXmlString(string key, string iv)
         {
 
-            EncryptionObjects.IStringEncryptor se = null;
-            se = new EncryptionObjects.StringEncryptorAES();
+            EncryptionObjects.IStringEncryptor se = new EncryptionObjects.StringEncryptorAES();
             string xmlString = this.ToXmlString();
 
             se.Key = key;

@@ -29,9 +29,9 @@ namespace TestprogClassSerializers
         private static StringBuilder _msg = new StringBuilder();
 
         /// <summary>
-        /// Every file test reads and writes this one folder, and SaveObjectToXMLFile,
-        /// LoadObjectFromXMLFile and OutputObjectToString all name the same file in it, so each
-        /// file test overwrites the previous run's file.
+        /// Every file test reads and writes this one folder, and SaveObjectToXMLFile and
+        /// LoadObjectFromXMLFile name the same file in it, so each file test overwrites the
+        /// previous run's file.
         /// </summary>
         private static string fileFolder = Path.GetTempPath();
         /// <summary>
@@ -66,8 +66,6 @@ namespace TestprogClassSerializers
             // The same path is used by the load test, which saves to it again before loading, so
             // the load test does not depend on this method having run first.
             string fileNameAndPath = Path.Combine(fileFolder, "SaveToXmlFile.xml");
-            
-            fileContents = string.Empty;
 
             aesKey = frm.txtAESEncryptionKey.Text;
             aesIV = frm.txtAESEncryptionIV.Text;
@@ -173,9 +171,6 @@ namespace TestprogClassSerializers
             string fileNameAndPath = Path.Combine(fileFolder, "SaveToXmlFile.xml");
             string aesKey = string.Empty;
             string aesIV = string.Empty;
-
-            fileContents = string.Empty;
-            objContents = string.Empty;
 
             aesKey = frm.txtAESEncryptionKey.Text;
             aesIV = frm.txtAESEncryptionIV.Text;
@@ -303,9 +298,6 @@ namespace TestprogClassSerializers
         public static void OutputObjectToString(MainForm frm)
         {
             string fileContents = string.Empty;
-            string fileNameAndPath = Path.Combine(fileFolder, "SaveToXmlFile.xml");
-
-            fileContents = string.Empty;
 
             try
             {
@@ -319,8 +311,6 @@ namespace TestprogClassSerializers
                 _msg.Length = 0;
                 if (frm.optUseClassDerivedFromTemplate.Checked)
                 {
-                    // No file is written here even though fileNameAndPath is computed; the result
-                    // comes from ToString on the object in memory.
                     fileContents = _classWithSerializers.ToString();
 
                     _msg.Append("\r\nUsing class derived from template:\r\n");
