@@ -318,7 +318,7 @@ namespace ClassSerializers
 			// Create an instance of this class so the necessary query
 			// text is available through intellisense.
 			ClassTemplateWithSerializers refObject = new ClassTemplateWithSerializers();
-			string datastoreObjectContentsEncrypted = string.Empty;
+			string datastoreObjectContents = string.Empty;
 
 			// Only the quoted placeholder is swapped for an ODBC "?" marker, so the name is bound
 			// as a parameter and never spliced into the SQL. The string must match the placeholder
@@ -343,17 +343,17 @@ namespace ClassSerializers
 				// Use the first record that is retrieved.
 				while(objReader.Read())
 				{
-					datastoreObjectContentsEncrypted = objReader.GetString(0);
+					datastoreObjectContents = objReader.GetString(0);
 					// Whether to decrypt is decided by the caller's key and iv, not by the stored row.
 					// Loading an encrypted row without a key, or a plain row with one, fails inside
 					// deserialization or decryption.
 					if(string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
 					{
-						returnedObject = ClassTemplateWithSerializers.LoadFromXmlString(datastoreObjectContentsEncrypted);
+						returnedObject = ClassTemplateWithSerializers.LoadFromXmlString(datastoreObjectContents);
 					}
 					else
 					{
-						returnedObject = ClassTemplateWithSerializers.LoadFromXmlString(datastoreObjectContentsEncrypted, key, iv);
+						returnedObject = ClassTemplateWithSerializers.LoadFromXmlString(datastoreObjectContents, key, iv);
 					}
 					break;
 				}

@@ -69,9 +69,9 @@ namespace GenericClassManager
             try
             {
                 //Deserialize the object
-                T mytype = (T)mySerializer.Deserialize(myReader);
+                T myObject = (T)mySerializer.Deserialize(myReader);
 
-                return mytype;
+                return myObject;
             }
             finally
             {

@@ -346,11 +346,11 @@ namespace TestprogClassSerializers
         public string PropertiesToString()
         {
             StringBuilder resultString = new StringBuilder();
-            Type typeInstance = this.GetType();
+            Type type = this.GetType();
 
             // Includes non-public and static properties, so the listing can show more than the
             // serializer writes.
-            PropertyInfo[] propertyInfoArray = typeInstance
+            PropertyInfo[] propertyInfoArray = type
                 .GetProperties(BindingFlags.Public
                 | BindingFlags.NonPublic
                 | BindingFlags.Instance
@@ -358,9 +358,9 @@ namespace TestprogClassSerializers
                 | BindingFlags.FlattenHierarchy);
 
             resultString.Append("Class type:");
-            resultString.Append(typeInstance.FullName);
+            resultString.Append(type.FullName);
             resultString.Append("\r\nClass properties for");
-            resultString.Append(typeInstance.FullName);
+            resultString.Append(type.FullName);
             resultString.Append("\r\n");
 
             int i = 0;
@@ -470,11 +470,11 @@ namespace TestprogClassSerializers
         public string FieldsToString()
         {
             StringBuilder resultString = new StringBuilder();
-            Type typeInstance = this.GetType();
+            Type type = this.GetType();
 
             // GetProperty and SetProperty have no effect on field lookup; only the visibility,
             // instance and static flags select fields.
-            FieldInfo[] fieldInfoArray = typeInstance
+            FieldInfo[] fieldInfoArray = type
                 .GetFields(BindingFlags.Public
                 | BindingFlags.NonPublic
                 | BindingFlags.Instance
@@ -483,10 +483,10 @@ namespace TestprogClassSerializers
                 | BindingFlags.SetProperty
                 | BindingFlags.FlattenHierarchy);
 
-            bool UsingToStringMethod = false;
+            bool useFieldsToString = false;
 
             resultString.Append("\r\nClass fields for ");
-            resultString.Append(typeInstance.FullName);
+            resultString.Append(type.FullName);
             resultString.Append("\r\n");
 
             int i = 0;
@@ -520,11 +520,11 @@ namespace TestprogClassSerializers
 
                 // A field whose type has its own FieldsToString is expanded into that type's field
                 // listing rather than its ToString text.
-                UsingToStringMethod = UseFieldsToString(fieldInfoItem.FieldType);
+                useFieldsToString = UseFieldsToString(fieldInfoItem.FieldType);
 
                 if (fieldValue != null)
                 {
-                    if (UsingToStringMethod)
+                    if (useFieldsToString)
                     {
                         resultString.Append(GetFieldValues(fieldValue));
                     }
@@ -614,11 +614,11 @@ namespace TestprogClassSerializers
             xmlSerializer.Serialize(stringWriter, this);
 
             // Encrypt using passed key and IV
-            IStringEncryptor SSE = new StringEncryptorAES();
+            IStringEncryptor stringEncryptor = new StringEncryptorAES();
             string sInput = stringWriter.ToString();
-            SSE.Key = key;
-            SSE.IV = iv;
-            string sEncrypted = SSE.Encrypt(sInput);
+            stringEncryptor.Key = key;
+            stringEncryptor.IV = iv;
+            string sEncrypted = stringEncryptor.Encrypt(sInput);
 
             return sEncrypted;
         }

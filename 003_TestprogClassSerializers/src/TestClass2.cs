@@ -353,10 +353,10 @@ namespace TestprogClassSerializers
             XmlSerializer oSerializer = new XmlSerializer(typeof(TestClass2));
             // The StringWriter reports UTF-16, so the XML declaration in the result names utf-16
             // as the encoding.
-            StringWriter oXmlString = new StringWriter();
+            StringWriter oStringWriter = new StringWriter();
 
-            oSerializer.Serialize(oXmlString, this);
-            return oXmlString.ToString();
+            oSerializer.Serialize(oStringWriter, this);
+            return oStringWriter.ToString();
         }
 
         public XmlDocument ToXmlDocument()

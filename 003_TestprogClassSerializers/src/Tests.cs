@@ -797,7 +797,7 @@ namespace TestprogClassSerializers
         /// <summary>
         /// Format the error message to include all inner exceptions.
         /// </summary>
-        /// <param name="pex">Pex.</param>
+        /// <param name="pex">Exception to format.</param>
         /// <returns>Formatted error message.</returns>
         public static string FormatErrorMessage(Exception pex)
         {
